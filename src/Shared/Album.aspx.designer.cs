@@ -1,0 +1,7 @@
+namespace OpenPhotoAlbum.Shared
+{
+    public partial class Album
+    {
+        protected global::OpenPhotoAlbum.Controls.Paginator pgn;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace OpenPhotoAlbum.Shared
+{
+    public class PhotoNotFoundException : Exception
+    {
+        public PhotoNotFoundException()
+        {
+        }
+    }
+}
