@@ -2,7 +2,6 @@ using System;
 using System.Data.Linq;
 using System.Linq;
 using OpenPhotoAlbum.DbAccess;
-using OpenPhotoAlbum.Shared;
 
 namespace OpenPhotoAlbum.BusinessLogics
 {

@@ -15,7 +15,7 @@ namespace OpenPhotoAlbum.Controls
         /// <param name="format">文字列書式。</param>
         /// <param name="args">書式変換対象のオブジェクトリスト。</param>
         /// <returns>書式変換後の文字列。</returns>
-        public static string Format(string format, params object[] args)
+        public static string Format(this string format, params object[] args)
         {
             // Current culture affects numbers and dates. For example, 1.5 may be rendered as
             // "1,5".
@@ -55,7 +55,7 @@ namespace OpenPhotoAlbum.Controls
         /// </summary>
         /// <param name="originalString">元の文字列。</param>
         /// <returns>元の文字列にコロンを付与したもの。</returns>
-        public static string AddColon(string originalString)
+        public static string AddColon(this string originalString)
         {
             // The colon comes from resources, which lets each language supply its own character.
             return Format("{0}{1}", originalString, Resources.Strings.Colon);
@@ -68,7 +68,7 @@ namespace OpenPhotoAlbum.Controls
         /// </summary>
         /// <param name="originalString">括弧で囲むべき文字列。</param>
         /// <returns>括弧で囲われた文字列。</returns>
-        public static string AddBrackets(string originalString)
+        public static string AddBrackets(this string originalString)
         {
             // The bracket shape is a resource format string that wraps the value as its {0}
             // argument.
@@ -93,7 +93,7 @@ namespace OpenPhotoAlbum.Controls
         /// </summary>
         /// <param name="content">元の文字列。</param>
         /// <returns>整形された文字列。</returns>
-        public static string AddAppPrefix(string content)
+        public static string AddAppPrefix(this string content)
         {
             return Format("{0} - {1}", AlbumPage.ApplicationName, content);
         }

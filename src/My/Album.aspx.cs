@@ -170,7 +170,7 @@ namespace OpenPhotoAlbum.My
         protected void rptPhotos_ItemDataBound(object sender, System.Web.UI.WebControls.RepeaterItemEventArgs e)
         {
             // Header, footer and separator items have no Photo and are skipped.
-            Photo p = e.Item.DataItem as Photo;
+            DbAccess.Photo p = e.Item.DataItem as DbAccess.Photo;
             if (p == null)
             {
                 return;

@@ -105,7 +105,7 @@ namespace OpenPhotoAlbum.My
         protected void rptAlbums_ItemDataBound(object sender, RepeaterItemEventArgs e)
         {
             // Header, footer and separator items have no Album and are skipped.
-            Album album = e.Item.DataItem as Album;
+            DbAccess.Album album = e.Item.DataItem as DbAccess.Album;
             if (album == null)
             {
                 return;

@@ -161,7 +161,7 @@ namespace OpenPhotoAlbum.My
 		{
 			get
 			{
-				Album album = CurrentPhoto.Album;
+				DbAccess.Album album = CurrentPhoto.Album;
 				return UrlContext.BuildMyAlbumUrl(0, album.AlbumId, album.AlbumTitle, 0);
 			}
 		}

@@ -2,7 +2,7 @@ using System;
 using OpenPhotoAlbum.BusinessLogics;
 using OpenPhotoAlbum.Controls;
 using OpenPhotoAlbum.DbAccess;
-using Resources;
+using OpenPhotoAlbum.Resources;
 
 
 namespace OpenPhotoAlbum.Shared

@@ -33,14 +33,14 @@ namespace OpenPhotoAlbum.Shared
 		public String GetAlbums(Guid userId, int pageNumber, bool isAlbumList)
 		{
 			int psize = isAlbumList ? PAGE_SIZE_IN_LIST : PAGE_SIZE;
-			IEnumerable<Album> albums = AlbumManager.Instance.GetAlbums(userId).Skip((pageNumber - 1) * psize).Take(psize);
+			IEnumerable<DbAccess.Album> albums = AlbumManager.Instance.GetAlbums(userId).Skip((pageNumber - 1) * psize).Take(psize);
 			if (albums == null || albums.Count() == 0)
 			{
 				return null;
 			}
 
 			List<AlbumDataItem> dataItems = new List<AlbumDataItem>(albums.Count());
-			foreach (Album album in albums)
+			foreach (DbAccess.Album album in albums)
 			{
 				Guid coverId = AlbumManager.Instance.GetAlbumCover(album.AlbumId);
 				dataItems.Add(new AlbumDataItem()

@@ -30,13 +30,13 @@ namespace OpenPhotoAlbum.Shared
 
             // Returns a JSON array; an album without photos gives an empty array.
             List<PhotoDataItem> photoItems = new List<PhotoDataItem>();
-            IEnumerable<Photo> photos = PhotoManager.Instance.GetPhotos(albumId);
+            IEnumerable<DbAccess.Photo> photos = PhotoManager.Instance.GetPhotos(albumId);
             if (photos == null || photos.Count() == 0)
             {
                 return new JavaScriptSerializer().Serialize(photoItems);
             }
 
-            foreach (Photo photo in photos)
+            foreach (DbAccess.Photo photo in photos)
             {
                 photoItems.Add(new PhotoDataItem()
                 {
