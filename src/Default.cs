@@ -25,6 +25,12 @@ namespace OpenPhotoAlbum
         protected global::System.Web.UI.WebControls.HyperLink hlEdit;
         
         protected global::System.Web.UI.WebControls.HyperLink hlPublic;
+        protected global::OpenPhotoAlbum.Controls.SingleLineListView lvPromotedPhotos;
+        protected global::OpenPhotoAlbum.Controls.MultiLineListView lvLatestPhotos;
+        protected global::System.Web.UI.WebControls.Literal ltrRecommendedAlbum;
+        protected global::System.Web.UI.WebControls.HyperLink hlRecommendedAlbum;
+
+        private const int PHOTO_LIST_COUNT = 10;
 
         protected override void OnInit(EventArgs e)
         {
@@ -46,6 +52,33 @@ namespace OpenPhotoAlbum
             // Built from the current identity name whether or not anyone is logged in.
             hlPublic.NavigateUrl = UrlContext.BuildSharedHomeUrl(System.Web.HttpContext.Current.User.Identity.Name);
             hlPublic.Text = Resources.Strings.SC_Public;
+
+            lvPromotedPhotos.HeaderText = Resources.Strings.Home_PromotedPhotos;
+            lvPromotedPhotos.Items.AddRange(ToListViewItems(PhotoManager.Instance.GetPromotedPhotos(PHOTO_LIST_COUNT)));
+            lvLatestPhotos.HeaderText = Resources.Strings.Home_LatestPhotos;
+            lvLatestPhotos.Items.AddRange(ToListViewItems(PhotoManager.Instance.GetLatestUploadedPhotos(PHOTO_LIST_COUNT)));
+            DbAccess.Album album = AlbumManager.Instance.GetRecommendedAlbum();
+            ltrRecommendedAlbum.Text = Resources.Strings.Home_RecommendedAlbum;
+            ltrRecommendedAlbum.Visible = hlRecommendedAlbum.Visible = album != null;
+            if (album != null)
+            {
+                hlRecommendedAlbum.Text = album.AlbumTitle;
+                hlRecommendedAlbum.NavigateUrl = UrlContext.BuildSharedAlbumUrl(album.AlbumId);
+                hlRecommendedAlbum.ImageUrl = UrlContext.BuildPhotoPipeUrl(AlbumManager.Instance.GetAlbumCover(album.AlbumId), "a");
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<ListViewItem> ToListViewItems(System.Collections.Generic.IEnumerable<DbAccess.Photo> photos)
+        {
+            foreach (DbAccess.Photo photo in photos)
+            {
+                yield return new ListViewItem
+                {
+                    thumbnailUrl = UrlContext.BuildPhotoPipeUrl(photo.PhotoId, "s"),
+                    linkUrl = UrlContext.BuildSharedPhotoUrl(photo.PhotoId),
+                    name = photo.PhotoTitle
+                };
+            }
         }
 
         protected override void OnLoad(EventArgs e)

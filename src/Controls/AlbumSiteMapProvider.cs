@@ -43,9 +43,9 @@ namespace OpenPhotoAlbum.Controls
 
 			if (_rootNode == null)
 			{
-				this.AddNode(node);
-
 				_rootNode = node;
+
+				this.AddNode(node);
 			}
 			else
 			{

@@ -7,12 +7,12 @@ using Xunit;
 namespace OpenPhotoAlbum.Tests
 {
     /// <summary>The managers as the pages call them, against the SQL Server stand-in.</summary>
-    [Collection("database")]
+    [Collection("site")]
     public class ManagersTests
     {
-        public ManagersTests(DatabaseFixture database)
+        public ManagersTests(SiteFixture site)
         {
-            DatabaseFixture.SetHttpContext();
+            SiteFixture.SetHttpContext();
         }
 
         private static string NewName()

@@ -1,0 +1,1 @@
+<%@ Application Inherits="OpenPhotoAlbum.Global" Language="C#" %>
