@@ -11,7 +11,7 @@ DB_PORT="${DB_PORT:-14330}"
 SMTP_PORT="${SMTP_PORT:-2525}"
 SITE_ROOT="$(cd "${SITE_ROOT:-$here/src}" && pwd)"
 RUN_DIR="${RUN_DIR:-$here/run}"
-mkdir -p "$RUN_DIR/mail" "$RUN_DIR/nginx"
+mkdir -p "$RUN_DIR/mail/cur" "$RUN_DIR/mail/new" "$RUN_DIR/mail/tmp" "$RUN_DIR/nginx"
 
 if [ ! -f "$here/src/bin/OpenPhotoAlbum.dll" ] || [ ! -f "$here/stubs/SqlServer/bin/Debug/net48/SqlServer.exe" ]; then
     dotnet build "$here/OpenPhotoAlbum.sln"

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Web.UI;
 using AjaxControlToolkit;
 
+[assembly: WebResource("OpenPhotoAlbum.Controls.TabPanels.js", "text/javascript")]
+
 namespace OpenPhotoAlbum.Controls
 {
 	/// <summary>
