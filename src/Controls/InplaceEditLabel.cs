@@ -4,6 +4,8 @@ using AjaxControlToolkit;
 using OpenPhotoAlbum;
 using System.Web.UI.HtmlControls;
 
+[assembly: WebResource("OpenPhotoAlbum.Controls.InplaceEditLabel.js", "text/javascript")]
+
 namespace OpenPhotoAlbum.Controls
 {
     /// <summary>

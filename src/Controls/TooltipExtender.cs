@@ -2,6 +2,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using AjaxControlToolkit;
 
+[assembly: WebResource("OpenPhotoAlbum.Controls.TooltipBehavior.js", "text/javascript")]
+
 namespace OpenPhotoAlbum.Controls
 {
     /// <summary>

@@ -108,15 +108,19 @@ namespace AjaxControlToolkit
 
     public abstract class ExtenderControlBase : ExtenderControl
     {
-        public string BehaviorID { get; set; }
+        private string _behaviorID;
+
+        /// <summary>The client id of the behavior; the extender's ClientID unless one is set.</summary>
+        public string BehaviorID
+        {
+            get { return string.IsNullOrEmpty(_behaviorID) ? ClientID : _behaviorID; }
+            set { _behaviorID = value; }
+        }
 
         protected override IEnumerable<ScriptDescriptor> GetScriptDescriptors(Control targetControl)
         {
             ScriptBehaviorDescriptor descriptor = new ScriptBehaviorDescriptor(ScriptComponents.Resource(GetType()).ComponentType, targetControl.ClientID);
-            if (!string.IsNullOrEmpty(BehaviorID))
-            {
-                descriptor.ID = BehaviorID;
-            }
+            descriptor.ID = BehaviorID;
             ScriptComponents.Describe(this, descriptor);
             yield return descriptor;
         }

@@ -40,8 +40,24 @@ namespace OpenPhotoAlbum.Tests
             return Html;
         }
 
-        /// <summary>Posts the last page back with its hidden fields, the given fields and event target.</summary>
-        public string PostBack(IDictionary<string, string> fields, string eventTarget = null, string eventArgument = null)
+        /// <summary>The name of the last page's form field whose name ends with $id.</summary>
+        public string Name(string id)
+        {
+            return Regex.Match(Html, "name=\"([^\"]*\\$" + Regex.Escape(id) + ")\"").Groups[1].Value;
+        }
+
+        /// <summary>The postback target of the last page's link whose target ends with id.</summary>
+        public string Target(string id)
+        {
+            return Regex.Match(Html, "__doPostBack\\((?:&#39;|')([^&']*" + Regex.Escape(id) + ")(?:&#39;|')").Groups[1].Value;
+        }
+
+        /// <summary>
+        /// Posts the last page back with its hidden fields, the given fields and event target;
+        /// with a file, as multipart/form-data.
+        /// </summary>
+        public string PostBack(IDictionary<string, string> fields, string eventTarget = null, string eventArgument = null,
+            string fileField = null, string fileName = null, byte[] file = null)
         {
             Dictionary<string, string> form = new Dictionary<string, string>();
             foreach (Match input in HiddenField.Matches(Html))
@@ -59,12 +75,29 @@ namespace OpenPhotoAlbum.Tests
             {
                 form[field.Key] = field.Value;
             }
-            StringBuilder body = new StringBuilder();
-            foreach (KeyValuePair<string, string> field in form)
+            if (fileField != null)
             {
-                body.Append(body.Length == 0 ? "" : "&").Append(HttpUtility.UrlEncode(field.Key)).Append('=').Append(HttpUtility.UrlEncode(field.Value));
+                string boundary = "----" + Guid.NewGuid().ToString("N");
+                MemoryStream multipart = new MemoryStream();
+                foreach (KeyValuePair<string, string> field in form)
+                {
+                    Write(multipart, "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field.Key + "\"\r\n\r\n" + field.Value + "\r\n");
+                }
+                Write(multipart, "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + fileField + "\"; filename=\"" + fileName
+                    + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+                multipart.Write(file, 0, file.Length);
+                Write(multipart, "\r\n--" + boundary + "--\r\n");
+                Send("POST", Url, "multipart/form-data; boundary=" + boundary, multipart.ToArray());
             }
-            Send("POST", Url, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes(body.ToString()));
+            else
+            {
+                StringBuilder body = new StringBuilder();
+                foreach (KeyValuePair<string, string> field in form)
+                {
+                    body.Append(body.Length == 0 ? "" : "&").Append(HttpUtility.UrlEncode(field.Key)).Append('=').Append(HttpUtility.UrlEncode(field.Value));
+                }
+                Send("POST", Url, "application/x-www-form-urlencoded", Encoding.UTF8.GetBytes(body.ToString()));
+            }
             while (Status == HttpStatusCode.Found)
             {
                 Send("GET", Location, null, null);
@@ -80,9 +113,15 @@ namespace OpenPhotoAlbum.Tests
             Dictionary<string, object> answer = serializer.Deserialize<Dictionary<string, object>>(Html);
             if (Status != HttpStatusCode.OK)
             {
-                throw new InvalidOperationException(answer.ContainsKey("Message") ? (string)answer["Message"] : Html);
+                throw new InvalidOperationException(answer.ContainsKey("Message") ? answer["ExceptionType"] + ": " + answer["Message"] : Html);
             }
             return answer["d"];
+        }
+
+        private static void Write(Stream stream, string text)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            stream.Write(bytes, 0, bytes.Length);
         }
 
         private void Send(string method, string path, string contentType, byte[] body)
