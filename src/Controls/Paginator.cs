@@ -6,6 +6,8 @@ using System.Web.UI;
 
 using AjaxControlToolkit;
 
+[assembly: WebResource("OpenPhotoAlbum.Controls.Paginator.js", "text/javascript")]
+
 namespace OpenPhotoAlbum.Controls
 {
     /// <summary>

@@ -87,9 +87,7 @@ namespace OpenPhotoAlbum.Shared
                 throw new Exception(WRONG_CAPTCHA_VALUE);
             }
 
-            // Encrypts the typed answer and compares it with the data sent alongside; this only
-            // works while encryption is deterministic.
-            if (CaptchaDataServices.Instance.Encrypt(iCaptchaValue) != captchaData)
+            if (CaptchaDataServices.Instance.Decrypt(captchaData) != iCaptchaValue)
             {
                 throw new Exception(WRONG_CAPTCHA_VALUE);
             }
