@@ -2,6 +2,8 @@ using System;
 using System.Web;
 using System.Web.UI;
 
+[assembly: WebResource("OpenPhotoAlbum.Controls.PostPad.js", "text/javascript")]
+
 namespace OpenPhotoAlbum.Controls
 {
 	[AjaxControlToolkit.ClientScriptResource("OpenPhotoAlbum.Controls.PostPad", "OpenPhotoAlbum.Controls.PostPad.js")]
