@@ -21,9 +21,10 @@ namespace OpenPhotoAlbum.Tests
         public const int HttpPort = 18080;
         public const int DatabasePort = 14331;
         public const int SmtpPort = 12525;
+        public const int FastCgiPort = 19000;
         public static readonly string BaseUrl = "http://127.0.0.1:" + HttpPort;
-        private readonly Process _site;
         private readonly string _folder;
+        private Process _site;
 
         public SiteFixture()
         {
@@ -35,15 +36,22 @@ namespace OpenPhotoAlbum.Tests
             File.WriteAllText(webConfig, File.ReadAllText(webConfig)
                 .Replace("127.0.0.1,14330", "127.0.0.1," + DatabasePort)
                 .Replace("\"SmtpServerPort\" value=\"2525\"", "\"SmtpServerPort\" value=\"" + SmtpPort + "\""));
+            Start();
+        }
+
+        private void Start()
+        {
+            string siteRoot = SiteRoot;
             ProcessStartInfo start = new ProcessStartInfo("bash", "\"" + Path.Combine(Root, "start.sh") + "\"") { UseShellExecute = false };
             start.EnvironmentVariables["SITE_ROOT"] = siteRoot;
             start.EnvironmentVariables["RUN_DIR"] = Path.Combine(_folder, "run");
             start.EnvironmentVariables["HTTP_PORT"] = HttpPort.ToString();
-            start.EnvironmentVariables["FCGI_PORT"] = "19000";
+            start.EnvironmentVariables["FCGI_PORT"] = FastCgiPort.ToString();
             start.EnvironmentVariables["DB_PORT"] = DatabasePort.ToString();
             start.EnvironmentVariables["SMTP_PORT"] = SmtpPort.ToString();
             _site = Process.Start(start);
             WaitForPort(DatabasePort);
+            WaitForPort(FastCgiPort);
             WaitForPort(HttpPort);
         }
 
@@ -82,17 +90,11 @@ namespace OpenPhotoAlbum.Tests
         {
             for (int i = 0; i < 600; i++)
             {
-                try
+                if (PortOpen(port))
                 {
-                    using (new TcpClient("127.0.0.1", port))
-                    {
-                        return;
-                    }
+                    return;
                 }
-                catch (SocketException)
-                {
-                    Thread.Sleep(100);
-                }
+                Thread.Sleep(100);
             }
             throw new TimeoutException("nothing listens on port " + port);
         }
@@ -110,10 +112,42 @@ namespace OpenPhotoAlbum.Tests
             configSystem.SetValue(null, appConfig);
         }
 
-        public void Dispose()
+        /// <summary>Stops and starts the stack again on the same database, as after a site restart.</summary>
+        public void Restart()
+        {
+            Stop();
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
+            Start();
+        }
+
+        private void Stop()
         {
             Run("kill", "-TERM " + _site.Id);
             _site.WaitForExit(20000);
+            for (int i = 0; i < 100 && (PortOpen(HttpPort) || PortOpen(DatabasePort) || PortOpen(FastCgiPort)); i++)
+            {
+                Thread.Sleep(100);
+            }
+        }
+
+        private static bool PortOpen(int port)
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", port))
+                {
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        public void Dispose()
+        {
+            Stop();
             Directory.Delete(_folder, true);
         }
     }
