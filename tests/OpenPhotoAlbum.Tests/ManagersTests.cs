@@ -77,7 +77,7 @@ namespace OpenPhotoAlbum.Tests
             PhotoManager.Instance.SetAsCover(first);
             PhotoManager.Instance.SetAsCover(second);
             Assert.Equal(second, AlbumManager.Instance.GetAlbumCover(albumId));
-            Assert.Single(PhotoManager.Instance.GetPhotos(albumId).Where(p => p.IsAlbumCover));
+            Assert.Single(PhotoManager.Instance.GetPhotos(albumId), p => p.IsAlbumCover);
 
             CommentManager.Instance.AddComment(userId, first, DateTime.UtcNow, "127.0.0.1", "nice");
             CommentManager.Instance.AddComment(null, first, DateTime.UtcNow, "127.0.0.1", "anonymous");
