@@ -113,7 +113,8 @@ namespace OpenPhotoAlbum.Tests
             Browser browser = new Browser();
             Assert.Contains(Text("Login_WrongInput"), LogIn(browser, name, "wrong"));
             Assert.Null(AuthCookie(browser));
-            Assert.Contains(new DataAccessActions().Failures(), a => a.ActionData1 == name && a.IpAddress == "127.0.0.1");
+            Assert.Contains(new DbAccess.DataClassesUADataContext().Actions.Where(a => a.ActionType == ActionTypes.LoginFailure).ToList(),
+                a => a.ActionData1 == name && a.IpAddress == "127.0.0.1");
 
             LogIn(browser, name, "secret");
             Assert.EndsWith("/My/Home.aspx", browser.Url);
@@ -168,15 +169,6 @@ namespace OpenPhotoAlbum.Tests
             browser.PostBack(new Dictionary<string, string>(), "ctl00$btnChinese");
             Assert.Equal("zh-CN", browser.Cookies.GetCookies(new Uri(SiteFixture.BaseUrl))["lang"].Value);
             Assert.Contains("忘记密码", browser.Get("/Login.aspx"));
-        }
-    }
-
-    /// <summary>Reads the action log.</summary>
-    public class DataAccessActions
-    {
-        public List<DbAccess.Action> Failures()
-        {
-            return new DbAccess.DataClassesUADataContext().Actions.Where(a => a.ActionType == ActionTypes.LoginFailure).ToList();
         }
     }
 }
