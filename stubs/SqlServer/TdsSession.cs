@@ -221,7 +221,6 @@ namespace SqlServerStandIn
 
         private void Rpc(byte[] message, TokenWriter reply)
         {
-
             TdsReader reader = new TdsReader(message);
             reader.Skip(reader.Int() - 4);
             int nameLength = reader.UShort();

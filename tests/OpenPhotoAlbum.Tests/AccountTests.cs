@@ -148,7 +148,6 @@ namespace OpenPhotoAlbum.Tests
             }));
 
             string mail = Directory.GetFiles(_site.MailFolder).Select(File.ReadAllText).Single(m => m.Contains(name + "@example.org"));
-            mail = Regex.Replace(mail.Replace("=\r\n", "").Replace("=\n", ""), "=3D", "=", RegexOptions.IgnoreCase);
             string link = Regex.Match(mail, "https?://[^\"<\\s]*PasswordRecovery\\.aspx\\?k=[0-9a-fA-F-]{36}").Value;
             Assert.StartsWith(SiteFixture.BaseUrl + "/PasswordRecovery.aspx?k=", link);
 
