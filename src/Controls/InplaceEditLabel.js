@@ -75,6 +75,7 @@ OpenPhotoAlbum.Controls.InplaceEditLabel.prototype = {
         var button = document.createElement('input');
         button.type = 'button';
         button.value = text;
+        $addHandler(button, 'click', function (e) { e.stopPropagation(); });
         $addHandler(button, 'click', Function.createDelegate(this, action));
         return button;
     },
