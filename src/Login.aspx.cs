@@ -150,7 +150,9 @@ namespace OpenPhotoAlbum
             {
                 // Uses the stored spelling of the name for the cookie and the log, so differences
                 // in letter case from the typed name are not carried forward.
-                userName = UserManager.Instance.GetUser(userName).UserName;
+                User user = UserManager.Instance.GetUser(userName);
+                userName = user.UserName;
+                UserManager.Instance.UpdateLastLogonDate(user.UserId);
                 ActionManager.Instance.AddLoginSuccess(userName);
                 FormsAuthentication.SetAuthCookie(userName, isPersistent);
                 // Response.Redirect ends the request, so nothing after a successful login runs.

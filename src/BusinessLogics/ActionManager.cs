@@ -61,14 +61,17 @@ namespace OpenPhotoAlbum.BusinessLogics
 
         public void AddPhotoTitleChange(Guid photoId, string photoTitle)
         {
+            Add(ActionTypes.PhotoTitleChange, photoId.ToString(), photoTitle, null);
         }
 
         public void AddPhotoDescriptionChange(Guid photoId, string photoDescription)
         {
+            Add(ActionTypes.PhotoDescriptionChange, photoId.ToString(), photoDescription, null);
         }
 
         public void AddPasswordChange(string userName)
         {
+            Add(ActionTypes.PasswordChange, userName, null, null);
         }
 
         public void AddEmailChange(string userName, string newEmail)

@@ -93,7 +93,7 @@ namespace OpenPhotoAlbum.My
         protected void btnSaveIcon_Click(object sender, EventArgs e)
         {
             // Returns without changing the icon when no upload bytes are present.
-            if (fileUpload.FileBytes == null)
+            if (!fileUpload.HasFile)
             {
                 return;
             }

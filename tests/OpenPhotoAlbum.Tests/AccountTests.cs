@@ -119,6 +119,8 @@ namespace OpenPhotoAlbum.Tests
             LogIn(browser, name, "secret");
             Assert.EndsWith("/My/Home.aspx", browser.Url);
             Assert.Equal(DateTime.MinValue, AuthCookie(browser).Expires);
+            DbAccess.User user = UserManager.Instance.GetUser(name);
+            Assert.True(user.UserLastLogOnDate > user.UserRegDate);
             string home = browser.Get("/Default.aspx");
             Assert.Contains(name, home);
             string logOut = Regex.Match(home, "__doPostBack\\(&#39;(ctl00\\$loginStatus2[^&]*)&#39;|__doPostBack\\('(ctl00\\$loginStatus2[^']*)'").Groups.Cast<Group>().Skip(1).First(g => g.Success).Value;

@@ -130,6 +130,14 @@ namespace OpenPhotoAlbum.Tests
             Assert.Equal("127.0.0.1", action.IpAddress);
             ActionManager.Instance.Delete(action.ActionTime.AddSeconds(1));
             Assert.Equal(0, new DataClassesUADataContext().Actions.Count(a => a.ActionData1 == name));
+
+            Guid userId = UserManager.Instance.CreateNewUser(name, "secret", null);
+            Guid photoId = PhotoManager.Instance.SavePhoto(AlbumManager.Instance.CreateNewAlbum(userId, "album", null), "first", RulesTests.Jpeg(100, 100));
+            PhotoManager.Instance.UpdatePhotoTitle(photoId, "retitled");
+            UserManager.Instance.ChangePassword(userId, "changed");
+            Assert.Single(new DataClassesUADataContext().Actions.Where(a => a.ActionType == ActionTypes.PhotoTitleChange).ToList(),
+                a => a.ActionData1 == photoId.ToString() && a.ActionData2 == "retitled");
+            Assert.Single(new DataClassesUADataContext().Actions.Where(a => a.ActionType == ActionTypes.PasswordChange).ToList(), a => a.ActionData1 == name);
         }
     }
 }

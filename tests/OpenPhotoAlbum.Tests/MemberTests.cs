@@ -155,6 +155,9 @@ namespace OpenPhotoAlbum.Tests
             Assert.Equal("new@example.org", UserManager.Instance.GetUser(userId).UserEmail);
 
             browser.Get("/My/Settings.aspx?vi=2");
+            browser.PostBack(new Dictionary<string, string> { { browser.Name("btnSaveIcon"), "Save" } }, fileField: browser.Name("fileUpload"), fileName: "", file: new byte[0]);
+            Assert.Equal(HttpStatusCode.OK, browser.Status);
+            Assert.Null(UserManager.Instance.GetUser(userId).UserIcon);
             browser.PostBack(new Dictionary<string, string> { { browser.Name("btnSaveIcon"), "Save" } },
                 fileField: browser.Name("fileUpload"), fileName: "me.jpg", file: RulesTests.Jpeg(300, 200));
             browser.Get("/PhotoPipe.ashx?t=u&i=" + userId, false);
