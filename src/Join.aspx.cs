@@ -112,7 +112,7 @@ namespace OpenPhotoAlbum
                     throw new FormatException();
                 }
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 msgError.Text = Resources.Strings.WrongVerificationCode;
                 return;
@@ -164,6 +164,13 @@ namespace OpenPhotoAlbum
                 return;
             }
 
+            // A solved code is good for one account, so a form posted again is refused.
+            if (!CaptchaDataServices.Instance.MarkUsed(savedData))
+            {
+                msgError.Text = Resources.Strings.WrongVerificationCode;
+                return;
+            }
+
             // Guid.Empty here means the name could not be taken; ValidateCreationResult checks for
             // it.
             Guid userId = UserManager.Instance.CreateNewUser(userName, password, email);
@@ -175,9 +182,14 @@ namespace OpenPhotoAlbum
                 return;
             }
 
-            // Throws FailedToCreateAlbumException when the album fails, after the user already
-            // exists, so no sign-in cookie is set.
-            CreateSampleAlbum(userId);
+            // The user already exists, so a failed sample album does not stop the sign-in.
+            try
+            {
+                CreateSampleAlbum(userId);
+            }
+            catch (FailedToCreateAlbumException)
+            {
+            }
 
             // Non-persistent cookie that lasts only for the browser session.
             FormsAuthentication.SetAuthCookie(userName, false);

@@ -1,19 +1,25 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Security.Cryptography;
-using System.Text;
 
 namespace OpenPhotoAlbum.Controls
 {
     public class CaptchaDataServices
     {
-        private const string KEY = "CHANGEME";
+        /// <summary>
+        /// Optional setting: a base64 AES key. Without it each start makes its own random key.
+        /// </summary>
+        private const string KEY_SETTING = "captchaKey";
 
         private static readonly CaptchaDataServices instance;
 
         private RandomNumberGenerator _rn;
 
-        private DES _des;
+        private SymmetricAlgorithm _cipher;
+
+        private readonly HashSet<string> _usedData = new HashSet<string>();
 
         static CaptchaDataServices()
         {
@@ -29,10 +35,14 @@ namespace OpenPhotoAlbum.Controls
         private CaptchaDataServices()
         {
             _rn = RandomNumberGenerator.Create();
-            _des = new DESCryptoServiceProvider();
-            _des.Mode = CipherMode.CBC;
-            _des.Padding = PaddingMode.PKCS7;
-            _des.Key = Encoding.ASCII.GetBytes(KEY);
+            _cipher = Aes.Create();
+            _cipher.Mode = CipherMode.CBC;
+            _cipher.Padding = PaddingMode.PKCS7;
+            string key = ConfigurationManager.AppSettings[KEY_SETTING];
+            if (!string.IsNullOrEmpty(key))
+            {
+                _cipher.Key = Convert.FromBase64String(key);
+            }
         }
 
         public int GenerateRandomNumber()
@@ -49,11 +59,11 @@ namespace OpenPhotoAlbum.Controls
         public string Encrypt(int number)
         {
             byte[] clearBytesArray = BitConverter.GetBytes(number);
-            int ivLength = _des.BlockSize / 8;
+            int ivLength = _cipher.BlockSize / 8;
             var iv = new byte[ivLength];
             _rn.GetBytes(iv);
             byte[] encryptedBytesArray;
-            using (ICryptoTransform encryptor = _des.CreateEncryptor(_des.Key, iv))
+            using (ICryptoTransform encryptor = _cipher.CreateEncryptor(_cipher.Key, iv))
             {
                 encryptedBytesArray = encryptor.TransformFinalBlock(clearBytesArray, 0, clearBytesArray.Length);
             }
@@ -66,7 +76,7 @@ namespace OpenPhotoAlbum.Controls
         public int Decrypt(string encryptedBase64String)
         {
             byte[] encryptedBytesArray = Convert.FromBase64String(encryptedBase64String);
-            int ivLength = _des.BlockSize / 8;
+            int ivLength = _cipher.BlockSize / 8;
             if (encryptedBytesArray.Length <= ivLength)
             {
                 throw new CryptographicException();
@@ -74,11 +84,25 @@ namespace OpenPhotoAlbum.Controls
             var iv = new byte[ivLength];
             Buffer.BlockCopy(encryptedBytesArray, 0, iv, 0, ivLength);
             byte[] clearBytesArray;
-            using (ICryptoTransform decryptor = _des.CreateDecryptor(_des.Key, iv))
+            using (ICryptoTransform decryptor = _cipher.CreateDecryptor(_cipher.Key, iv))
             {
                 clearBytesArray = decryptor.TransformFinalBlock(encryptedBytesArray, ivLength, encryptedBytesArray.Length - ivLength);
             }
             return BitConverter.ToInt32(clearBytesArray, 0);
+        }
+
+        /// <summary>
+        /// Records captcha data as answered; false when it was answered before. The part after the
+        /// IV is kept, since another IV turns the same cipher text into another number.
+        /// </summary>
+        public bool MarkUsed(string encryptedBase64String)
+        {
+            byte[] encryptedBytesArray = Convert.FromBase64String(encryptedBase64String);
+            int ivLength = _cipher.BlockSize / 8;
+            lock (_usedData)
+            {
+                return _usedData.Add(Convert.ToBase64String(encryptedBytesArray, ivLength, encryptedBytesArray.Length - ivLength));
+            }
         }
     }
 }

@@ -82,12 +82,13 @@ namespace OpenPhotoAlbum.Shared
                 // handles just one error.
                 iCaptchaValue = int.Parse(captchaValue);
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 throw new Exception(WRONG_CAPTCHA_VALUE);
             }
 
-            if (CaptchaDataServices.Instance.Decrypt(captchaData) != iCaptchaValue)
+            // A solved captcha is good for one comment.
+            if (CaptchaDataServices.Instance.Decrypt(captchaData) != iCaptchaValue || !CaptchaDataServices.Instance.MarkUsed(captchaData))
             {
                 throw new Exception(WRONG_CAPTCHA_VALUE);
             }

@@ -71,11 +71,14 @@ namespace OpenPhotoAlbum.Tests
             Assert.Contains(name, photoPage);
         }
 
-        private static void Comment(Browser browser, Guid photoId, string content, int offset = 0)
+        /// <summary>Answers a new captcha and submits the comment; returns the submitted arguments.</summary>
+        private static object Comment(Browser browser, Guid photoId, string content, int offset = 0)
         {
             Dictionary<string, object> captcha = Json.Deserialize<Dictionary<string, object>>((string)browser.Call("/Shared/Captcha.asmx", "GenerateCaptchaData", new { }));
             int answer = CaptchaDataServices.Instance.Decrypt((string)captcha["Data"]) + offset;
-            browser.Call("/Shared/Comments.asmx", "SubmitComment", new { photoId = photoId.ToString(), content = content, captchaValue = answer.ToString(), captchaData = captcha["Data"] });
+            object arguments = new { photoId = photoId.ToString(), content = content, captchaValue = answer.ToString(), captchaData = captcha["Data"] };
+            browser.Call("/Shared/Comments.asmx", "SubmitComment", arguments);
+            return arguments;
         }
 
         [Fact]
@@ -88,7 +91,8 @@ namespace OpenPhotoAlbum.Tests
             UserManager.Instance.CreateNewUser(writerName, "secret", null);
 
             Browser anonymous = new Browser();
-            Comment(anonymous, photoId, "first");
+            object first = Comment(anonymous, photoId, "first");
+            Assert.Contains("Wrong captcha value.", Assert.Throws<InvalidOperationException>(() => anonymous.Call("/Shared/Comments.asmx", "SubmitComment", first)).Message);
             Thread.Sleep(10);
             Browser writer = new Browser();
             AccountTests.LogIn(writer, writerName, "secret");

@@ -13,8 +13,8 @@ namespace OpenPhotoAlbum.Tests
 {
     /// <summary>
     /// Starts the site with start.sh on test ports, on a copy of the web root with a fresh database
-    /// and mail folder. The database port is the one in the test's App.config, so the tests'
-    /// own manager calls reach the same database as the site.
+    /// and mail folder. The database port and the captcha key are the ones in the test's App.config,
+    /// so the tests' own manager calls reach the same database as the site and read its captchas.
     /// </summary>
     public class SiteFixture : IDisposable
     {
@@ -35,6 +35,7 @@ namespace OpenPhotoAlbum.Tests
             string webConfig = Path.Combine(siteRoot, "Web.config");
             File.WriteAllText(webConfig, File.ReadAllText(webConfig)
                 .Replace("127.0.0.1,14330", "127.0.0.1," + DatabasePort)
+                .Replace("<appSettings>", "<appSettings><add key=\"captchaKey\" value=\"" + ConfigurationManager.AppSettings["captchaKey"] + "\" />")
                 .Replace("\"SmtpServerPort\" value=\"2525\"", "\"SmtpServerPort\" value=\"" + SmtpPort + "\""));
             Start();
         }
