@@ -16,8 +16,8 @@ namespace OpenPhotoAlbum.Shared
         {
             get
             {
-                // This returns null when the page is not under the Shared master page or that
-                // master has no user.
+                // This returns null when the page is not under the Shared master page; that
+                // master throws UserNotFoundException when it finds no user.
                 var sharedMaster = this.Master as Shared;
                 if (sharedMaster == null)
                 {

@@ -70,9 +70,12 @@ namespace OpenPhotoAlbum.Shared
             get
             {
                 // The photo is loaded once per request and reused; if no photo matches
-                // UrlContext.PhotoId it stays null and is looked up again on the next access.
+                // UrlContext.PhotoId, PhotoNotFoundException is thrown.
                 if (_photo == null)
                     _photo = PhotoManager.Instance.GetPhoto(UrlContext.PhotoId);
+
+                if (_photo == null)
+                    throw new PhotoNotFoundException();
 
                 return _photo;
             }

@@ -71,6 +71,11 @@ namespace OpenPhotoAlbum.Shared
 					{
 						_user = OwnerCache.Instance.GetUser(UrlContext.UserId);
 					}
+
+					if (_user == null)
+					{
+						throw new UserNotFoundException();
+					}
 				}
 
 				return _user;

@@ -69,6 +69,10 @@ namespace OpenPhotoAlbum.Tests
             string photoPage = browser.Get("/Shared/Photo.aspx?p=" + second);
             Assert.Contains("<h3>second</h3>", photoPage);
             Assert.Contains(name, photoPage);
+
+            PhotoManager.Instance.DeletePhoto(second);
+            Assert.Contains("PhotoNotFoundException", browser.Get("/Shared/Photo.aspx?p=" + second));
+            Assert.Contains("UserNotFoundException", browser.Get("/Shared/Home.aspx?i=" + Guid.NewGuid()));
         }
 
         /// <summary>Answers a new captcha and submits the comment; returns the submitted arguments.</summary>
