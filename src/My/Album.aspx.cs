@@ -118,6 +118,11 @@ namespace OpenPhotoAlbum.My
                 return;
             }
 
+            if (!OwnerCache.Instance.GetAlbumOwner(UrlContext.AlbumId).UserId.Equals(UserId))
+            {
+                throw new OwnerValidationFailureException();
+            }
+
             string caption = tbCaption.Text;
             if (string.IsNullOrEmpty(caption))
             {
@@ -226,6 +231,12 @@ namespace OpenPhotoAlbum.My
             if (string.IsNullOrEmpty(e.CommandName) || e.CommandArgument == null)
             {
                 return;
+            }
+
+            // The album can be another user's, since its id comes from the URL.
+            if (!OwnerCache.Instance.GetAlbumOwner(UrlContext.AlbumId).UserId.Equals(UserId))
+            {
+                throw new OwnerValidationFailureException();
             }
 
             if (e.CommandName == CMD_DELETE)

@@ -81,6 +81,11 @@ namespace OpenPhotoAlbum.My
 		{
 			Guid albumId = PhotoManager.Instance.GetPhoto(UrlContext.PhotoId).AlbumId;
 
+			if (!OwnerCache.Instance.GetPhotoOwner(UrlContext.PhotoId).UserId.Equals(this.UserId))
+			{
+				throw new OwnerValidationFailureException();
+			}
+
 			PhotoManager.Instance.DeletePhoto(UrlContext.PhotoId);
 
 			Response.Redirect(UrlContext.BuildMyAlbumUrl(UrlContext.HomePageNumber, UrlContext.AlbumId, UrlContext.AlbumTitle, UrlContext.AlbumPageNumber));

@@ -77,6 +77,8 @@ namespace OpenPhotoAlbum.Tests
             Guid albumId = AlbumManager.Instance.CreateNewAlbum(userId, "album", null);
             Upload(browser, albumId, "first.jpg", RulesTests.Jpeg(800, 600));
             Upload(browser, albumId, "second.png", RulesTests.Jpeg(300, 300));
+            Guid otherId;
+            Upload(SignedIn(out otherId), albumId, "other.jpg", RulesTests.Jpeg(50, 50));
             Assert.Contains(Text("My_BadFileType"), Upload(browser, albumId, "notes.txt", new byte[] { 1, 2, 3 }));
             DbAccess.Photo[] photos = PhotoManager.Instance.GetPhotos(albumId).ToArray();
             Assert.Equal(new[] { "first", "second" }, photos.Select(p => p.PhotoTitle).ToArray());
@@ -122,6 +124,13 @@ namespace OpenPhotoAlbum.Tests
             Assert.NotEqual(before, PhotoManager.Instance.GetPhoto(photoId).PhotoData.ToArray());
             browser.Call("/My/Photos.asmx", "SaveVisualEffectAs", new { photoId = photoId, veName = "op" });
             Assert.Equal(2, PhotoManager.Instance.GetPhotos(albumId).Count());
+
+            Guid otherId;
+            Browser other = SignedIn(out otherId);
+            other.Get(photoPage);
+            other.PostBack(new Dictionary<string, string>(), other.Target("linkBtnDelete"));
+            Assert.Contains("OwnerValidationFailureException", other.Html);
+            Assert.NotNull(PhotoManager.Instance.GetPhoto(photoId));
 
             browser.Get(photoPage);
             browser.PostBack(new Dictionary<string, string>(), browser.Target("linkBtnDelete"));
