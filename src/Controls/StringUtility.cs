@@ -82,10 +82,9 @@ namespace OpenPhotoAlbum.Controls
         /// <returns>整形された文字列。</returns>
         public static string GetConfirmJs(string message)
         {
-            // HTML encoding escapes a single quote as &#39;. The browser decodes that in the
-            // attribute before running the script, so encoding alone does not stop a quote from
-            // ending the JavaScript string.
-            return Format("javascript:return confirm('{0}');", HttpUtility.HtmlEncode(message));
+            // JavaScript string escaping: a quote becomes \u0027, which the attribute's HTML
+            // decoding leaves alone, so it cannot end the string.
+            return Format("javascript:return confirm('{0}');", HttpUtility.JavaScriptStringEncode(message));
         }
 
         /// <summary>

@@ -66,6 +66,12 @@ namespace OpenPhotoAlbum.Tests
         }
 
         [Fact]
+        public void ConfirmScriptKeepsAQuoteInsideTheString()
+        {
+            Assert.Equal("javascript:return confirm('it\\u0027s');", StringUtility.GetConfirmJs("it's"));
+        }
+
+        [Fact]
         public void ResizePhotoKeepsTheAspectRatioWithinBothLimits()
         {
             using (Image image = PhotoManager.Instance.ResizePhoto(Jpeg(1000, 2000), 640, 480))
