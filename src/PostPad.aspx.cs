@@ -47,21 +47,24 @@ namespace OpenPhotoAlbum
 
 			string sketchpadPath = HttpContext.Current.Server.MapPath(Links.PostPadCanvas);
 
-			Bitmap sketchpad = new Bitmap(sketchpadPath);
-
-			Bitmap photo = new Bitmap(PhotoManager.Instance.ResizePhoto(e.Data, POST_MAX_WIDTH, POST_MAX_HEIGHT));
-			Bitmap result = PostPadProcessor.Instance.PostOnCanvas(sketchpad, photo, e.OffsetX, e.OffsetY, e.Angle);
-
-			photo.Dispose();
-			sketchpad.Dispose();
-
-			result.Save(sketchpadPath);
-			result.Dispose();
-
-			stream.Close();
-
+			// One post at a time reads, draws on and writes the canvas file, and the canvas is not
+			// served while it is written.
 			lock (PhotoPipe.postPadCanvasCache_LockSignal)
 			{
+				Bitmap result;
+
+				using (Bitmap sketchpad = new Bitmap(sketchpadPath))
+				using (Image resized = PhotoManager.Instance.ResizePhoto(e.Data, POST_MAX_WIDTH, POST_MAX_HEIGHT))
+				using (Bitmap photo = new Bitmap(resized))
+				{
+					result = PostPadProcessor.Instance.PostOnCanvas(sketchpad, photo, e.OffsetX, e.OffsetY, e.Angle);
+				}
+
+				result.Save(sketchpadPath);
+				result.Dispose();
+
+				stream.Close();
+
 				PhotoPipe.postPadCanvasCache = null;
 			}
 		}
