@@ -29,7 +29,16 @@ namespace OpenPhotoAlbum
 			HttpCookie cookie = request.Cookies["lang"];
 			if (cookie != null)
 			{
-				CultureInfo culture = CultureInfo.CreateSpecificCulture(cookie.Value);
+				CultureInfo culture;
+				try
+				{
+					culture = CultureInfo.CreateSpecificCulture(cookie.Value);
+				}
+				catch (CultureNotFoundException)
+				{
+					// An unknown name keeps the default culture.
+					return;
+				}
 				Thread.CurrentThread.CurrentCulture = culture;
 				Thread.CurrentThread.CurrentUICulture = culture;
 			}

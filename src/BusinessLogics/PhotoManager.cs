@@ -372,6 +372,8 @@ namespace OpenPhotoAlbum.BusinessLogics
             MemoryStream streamThumbnail = new MemoryStream();
             imgResized.Save(stream, imageCodecInfo, encoderParameters);
             imgThumbnailResized.Save(streamThumbnail, imageCodecInfo, encoderParameters);
+            imgResized.Dispose();
+            imgThumbnailResized.Dispose();
             DbLinqClassesDataContext context = new DbLinqClassesDataContext();
             Photo origPhoto = GetPhoto(context, photoId);
             origPhoto.PhotoData = new Binary(stream.ToArray());

@@ -260,18 +260,20 @@ namespace OpenPhotoAlbum.BusinessLogics
 		{
 			if (illegalWords == null)
 			{
-				illegalWords = new List<string>();
+				// Filled in a local list and published whole, so a concurrent caller never sees it half built.
+				List<string> words = new List<string>();
 				
 				string filter = FilterConfigReader.Instance.ReadGeneralFilter();
 				foreach (string word in filter.Split('|'))
 				{
-					illegalWords.Add(word);
+					words.Add(word);
 				}
 				filter = FilterConfigReader.Instance.ReadUserNameFilter();
 				foreach (string word in filter.Split('|'))
 				{
-					illegalWords.Add(word);
+					words.Add(word);
 				}
+				illegalWords = words;
 			}
 
 			userName = userName.ToLower();

@@ -48,12 +48,20 @@ namespace OpenPhotoAlbum.Controls
 
 			g.FillRectangle(_bgBrush, 0, 0, WIDTH, HEIGHT);
 
-			g.DrawString(number.ToString("D4", CultureInfo.InvariantCulture), new Font(FONT_FAMILY_NAME, FONT_SIZE, FontStyle.Bold), _numberBrush, 0.0f, 0.0f);
+			using (Font font = new Font(FONT_FAMILY_NAME, FONT_SIZE, FontStyle.Bold))
+			{
+				g.DrawString(number.ToString("D4", CultureInfo.InvariantCulture), font, _numberBrush, 0.0f, 0.0f);
+			}
 
-			int x = _rn.Next(-42, 42);
-			int y = _rn.Next(-17, 17);
-			int width = _rn.Next(42, WIDTH);
-			int height = _rn.Next(17, HEIGHT);
+			int x, y, width, height;
+			// Random is not thread-safe and this painter is shared by every request.
+			lock (_rn)
+			{
+				x = _rn.Next(-42, 42);
+				y = _rn.Next(-17, 17);
+				width = _rn.Next(42, WIDTH);
+				height = _rn.Next(17, HEIGHT);
+			}
 
 			g.FillEllipse(_noiseBrush, x, y, width, height);
 

@@ -82,10 +82,6 @@ namespace OpenPhotoAlbum.My
             btnSaveNewPassword.Click += new EventHandler(btnSaveNewPassword_Click);
             btnSaveProfile.Click += new EventHandler(btnSaveProfile_Click);
 
-            // Messages are cleared on every request so a result from an earlier postback is not
-            // shown again.
-            message.Text = string.Empty;
-            messageIcon.Text = string.Empty;
             btnSaveIcon.Text = Resources.Strings.Settings_SaveNewIcon;
             btnSaveIcon.Click += new EventHandler(btnSaveIcon_Click);
         }
@@ -167,6 +163,12 @@ namespace OpenPhotoAlbum.My
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
+
+            // Messages are cleared on every request so a result from an earlier postback is not
+            // shown again; here, after view state has brought back the old text.
+            message.Text = string.Empty;
+            messageProfile.Text = string.Empty;
+            messageIcon.Text = string.Empty;
 
             // Filling the e-mail box only on the first request keeps the text the user typed
             // during a postback.

@@ -25,6 +25,11 @@ namespace OpenPhotoAlbum.BusinessLogics.Email
                 // exception.
                 throw new FailedToSendEmailException(ex);
             }
+            finally
+            {
+                smtp.Dispose();
+                message.Dispose();
+            }
         }
     }
 }

@@ -61,6 +61,8 @@ namespace OpenPhotoAlbum.Controls.PhotoProcessors
 			// save.
 			bmpNew2.Dispose();
 			bmpNew1.Dispose();
+			attribs1.Dispose();
+			attribs2.Dispose();
 			bitmap.Dispose();
 			lastMemoryStream.Close();
 

@@ -61,6 +61,14 @@ namespace OpenPhotoAlbum.Controls.PhotoProcessors
 			region4.Exclude(gp4);
 			g.FillRegion(Brushes.White, region4);
 			g.Dispose();
+			region1.Dispose();
+			region2.Dispose();
+			region3.Dispose();
+			region4.Dispose();
+			gp1.Dispose();
+			gp2.Dispose();
+			gp3.Dispose();
+			gp4.Dispose();
 
 			ImageCodecInfo[] ici = ImageCodecInfo.GetImageEncoders();
 			ImageCodecInfo imageCI = null;

@@ -86,6 +86,9 @@ namespace OpenPhotoAlbum.Controls.PhotoProcessors
                 }
             }
 
+            // Neighbours are read from a copy of the first pass, so pixels whitened here do not
+            // change the count for the pixels after them.
+            Color[,] edgeArray = (Color[,])dstArray.Clone();
             for (int i = 0; i < height; ++i)
             {
                 for (int j = 0; j < width; ++j)
@@ -96,19 +99,19 @@ namespace OpenPhotoAlbum.Controls.PhotoProcessors
                     values.Clear();
                     if (j > 0)
                     {
-                        values.Add(dstArray[i, j - 1]);
+                        values.Add(edgeArray[i, j - 1]);
                     }
                     if (j < width - 1)
                     {
-                        values.Add(dstArray[i, j + 1]);
+                        values.Add(edgeArray[i, j + 1]);
                     }
                     if (i > 0)
                     {
-                        values.Add(dstArray[i - 1, j]);
+                        values.Add(edgeArray[i - 1, j]);
                     }
                     if (i < height - 1)
                     {
-                        values.Add(dstArray[i + 1, j]);
+                        values.Add(edgeArray[i + 1, j]);
                     }
 
                     int dCount = 0;
