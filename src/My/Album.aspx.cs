@@ -118,10 +118,7 @@ namespace OpenPhotoAlbum.My
                 return;
             }
 
-            if (!OwnerCache.Instance.GetAlbumOwner(UrlContext.AlbumId).UserId.Equals(UserId))
-            {
-                throw new OwnerValidationFailureException();
-            }
+            AssertAlbumOwner();
 
             string caption = tbCaption.Text;
             if (string.IsNullOrEmpty(caption))
@@ -233,11 +230,7 @@ namespace OpenPhotoAlbum.My
                 return;
             }
 
-            // The album can be another user's, since its id comes from the URL.
-            if (!OwnerCache.Instance.GetAlbumOwner(UrlContext.AlbumId).UserId.Equals(UserId))
-            {
-                throw new OwnerValidationFailureException();
-            }
+            AssertAlbumOwner();
 
             if (e.CommandName == CMD_DELETE)
             {
@@ -261,6 +254,17 @@ namespace OpenPhotoAlbum.My
                 LoadPhotos();
 
                 return;
+            }
+        }
+
+        /// <summary>
+        /// The album can be another user's, since its id comes from the URL.
+        /// </summary>
+        private void AssertAlbumOwner()
+        {
+            if (!OwnerCache.Instance.GetAlbumOwner(UrlContext.AlbumId).UserId.Equals(UserId))
+            {
+                throw new OwnerValidationFailureException();
             }
         }
 
