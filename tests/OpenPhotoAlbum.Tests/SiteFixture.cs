@@ -9,6 +9,10 @@ using System.Web;
 using System.Web.Hosting;
 using Xunit;
 
+// SetHttpContext swaps ConfigurationManager's configuration for a moment; a test of another
+// collection reading App.config (the captcha key) at that moment failed, so collections run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace OpenPhotoAlbum.Tests
 {
     /// <summary>
