@@ -16,7 +16,7 @@ namespace OpenPhotoAlbum.Tests
 
         private static Guid SavedPhoto(out Guid userId)
         {
-            userId = UserManager.Instance.CreateNewUser("h" + Guid.NewGuid().ToString("N").Substring(0, 10), "secret", null);
+            userId = UserManager.Instance.CreateNewUser(AccountTests.NewName(), "secret", null);
             Guid albumId = AlbumManager.Instance.CreateNewAlbum(userId, "album", null);
             return PhotoManager.Instance.SavePhoto(albumId, "photo", RulesTests.Jpeg(300, 200));
         }

@@ -15,15 +15,10 @@ namespace OpenPhotoAlbum.Tests
             SiteFixture.SetHttpContext();
         }
 
-        private static string NewName()
-        {
-            return "u" + Guid.NewGuid().ToString("N").Substring(0, 10);
-        }
-
         [Fact]
         public void UserIsCreatedFoundAndValidated()
         {
-            string name = NewName();
+            string name = AccountTests.NewName();
             Guid userId = UserManager.Instance.CreateNewUser(name, "secret", null);
             Assert.Equal(userId, UserManager.Instance.GetUser(name.ToUpperInvariant()).UserId);
             Assert.True(UserManager.Instance.IsUserNameUsed(name));
@@ -35,7 +30,7 @@ namespace OpenPhotoAlbum.Tests
         [Fact]
         public void AlbumsAreListedNewestFirstAndPaged()
         {
-            Guid userId = UserManager.Instance.CreateNewUser(NewName(), "secret", null);
+            Guid userId = UserManager.Instance.CreateNewUser(AccountTests.NewName(), "secret", null);
             Guid[] albums = new Guid[3];
             for (int i = 0; i < albums.Length; i++)
             {
@@ -58,7 +53,7 @@ namespace OpenPhotoAlbum.Tests
         [Fact]
         public void PhotosAreStoredCoveredCountedAndDeletedWithTheirAlbum()
         {
-            Guid userId = UserManager.Instance.CreateNewUser(NewName(), "secret", null);
+            Guid userId = UserManager.Instance.CreateNewUser(AccountTests.NewName(), "secret", null);
             Guid albumId = AlbumManager.Instance.CreateNewAlbum(userId, "album", null);
             Guid first = PhotoManager.Instance.SavePhoto(albumId, "first", RulesTests.Jpeg(1600, 1200));
             Guid second = PhotoManager.Instance.SavePhoto(albumId, "second", RulesTests.Jpeg(100, 100));
@@ -104,7 +99,7 @@ namespace OpenPhotoAlbum.Tests
         [Fact]
         public void RecoveryKeyIsFoundAndMarkedUsed()
         {
-            Guid userId = UserManager.Instance.CreateNewUser(NewName(), "secret", "a@example.org");
+            Guid userId = UserManager.Instance.CreateNewUser(AccountTests.NewName(), "secret", "a@example.org");
             DbLinqClassesDataContext context = new DbLinqClassesDataContext();
             RecoveringRequest request = new RecoveringRequest { RecoveringKey = Guid.NewGuid(), RecoveringUserId = userId, RecoveringRequestDate = DateTime.UtcNow };
             context.RecoveringRequests.InsertOnSubmit(request);
@@ -123,7 +118,7 @@ namespace OpenPhotoAlbum.Tests
         [Fact]
         public void ActionsAreLoggedWithTheRequestAddress()
         {
-            string name = NewName();
+            string name = AccountTests.NewName();
             ActionManager.Instance.AddLoginFailure(name);
             DbAccess.Action action = new DataClassesUADataContext().Actions.Single(a => a.ActionData1 == name);
             Assert.Equal(ActionTypes.LoginFailure, action.ActionType);
