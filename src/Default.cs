@@ -64,7 +64,7 @@ namespace OpenPhotoAlbum
             {
                 hlRecommendedAlbum.Text = album.AlbumTitle;
                 hlRecommendedAlbum.NavigateUrl = UrlContext.BuildSharedAlbumUrl(album.AlbumId);
-                hlRecommendedAlbum.ImageUrl = UrlContext.BuildPhotoPipeUrl(AlbumManager.Instance.GetAlbumCover(album.AlbumId), "a");
+                hlRecommendedAlbum.ImageUrl = UrlContext.BuildPhotoPipeUrl(AlbumManager.Instance.GetAlbumCover(album.AlbumId), PhotoTypes.AlbumCover);
             }
         }
 
@@ -74,7 +74,7 @@ namespace OpenPhotoAlbum
             {
                 yield return new ListViewItem
                 {
-                    thumbnailUrl = UrlContext.BuildPhotoPipeUrl(photo.PhotoId, "s"),
+                    thumbnailUrl = UrlContext.BuildPhotoPipeUrl(photo.PhotoId, PhotoTypes.SmallThumbnail),
                     linkUrl = UrlContext.BuildSharedPhotoUrl(photo.PhotoId),
                     name = photo.PhotoTitle
                 };

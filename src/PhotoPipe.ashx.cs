@@ -36,13 +36,13 @@ namespace OpenPhotoAlbum
         /// </summary>
         public void ProcessRequest(HttpContext context)
         {
-            string type = context.Request.QueryString["t"];
-            if (type == "c")
+            string type = context.Request.QueryString[UrlFormats.PARAMETER_NAME_PHOTO_TYPE];
+            if (type == PhotoTypes.Captcha)
             {
                 ReadCaptcha(context, UrlContext.Data);
                 return;
             }
-            else if (type == "u")
+            else if (type == PhotoTypes.UserIcon)
             {
                 // An empty user id means the request has no icon to read, so the default icon is
                 // served.
@@ -58,7 +58,7 @@ namespace OpenPhotoAlbum
                 return;
             }
 
-            string photoId = context.Request.QueryString["p"];
+            string photoId = context.Request.QueryString[UrlFormats.PARAMETER_NAME_PHOTO_ID];
             if (string.IsNullOrEmpty(photoId))
             {
                 ProcessEmptyPhoto(context);
@@ -80,19 +80,19 @@ namespace OpenPhotoAlbum
             context.Response.Clear();
             switch (type)
             {
-                case "t":
+                case PhotoTypes.Thumbnail:
                     ReadThumbnail(context, pid);
                     break;
-                case "s":
+                case PhotoTypes.SmallThumbnail:
                     ReadSmallThumbnail(context, pid);
                     break;
-                case "f":
+                case PhotoTypes.FullSize:
                     ReadFullSize(context, pid);
                     break;
-                case "a":
+                case PhotoTypes.AlbumCover:
                     ReadAlbumCover(context, pid);
                     break;
-                case "p":
+                case PhotoTypes.PostPadCanvas:
                     // The canvas is a fixed file, yet this branch is only reached with a valid
                     // photo id.
                     ReadPostPadCanvas(context);
@@ -112,19 +112,19 @@ namespace OpenPhotoAlbum
         /// </summary>
         private void ProcessEmptyPhoto(HttpContext context)
         {
-            if (UrlContext.PhotoType == "f")
+            if (UrlContext.PhotoType == PhotoTypes.FullSize)
             {
                 context.Response.Redirect(NOT_FOUND_LARGE);
             }
-            else if (UrlContext.PhotoType == "t")
+            else if (UrlContext.PhotoType == PhotoTypes.Thumbnail)
             {
                 context.Response.Redirect(NOT_FOUND);
             }
-            else if (UrlContext.PhotoType == "s")
+            else if (UrlContext.PhotoType == PhotoTypes.SmallThumbnail)
             {
                 context.Response.Redirect(NOT_FOUND);
             }
-            else if (UrlContext.PhotoType == "a")
+            else if (UrlContext.PhotoType == PhotoTypes.AlbumCover)
             {
                 context.Response.Redirect(NOT_FOUND_AC);
             }
@@ -135,19 +135,19 @@ namespace OpenPhotoAlbum
         /// </summary>
         private void ProcessBannedPhoto(HttpContext context)
         {
-            if (UrlContext.PhotoType == "f")
+            if (UrlContext.PhotoType == PhotoTypes.FullSize)
             {
                 context.Response.Redirect(BANNED_LARGE);
             }
-            else if (UrlContext.PhotoType == "t")
+            else if (UrlContext.PhotoType == PhotoTypes.Thumbnail)
             {
                 context.Response.Redirect(BANNED);
             }
-            else if (UrlContext.PhotoType == "s")
+            else if (UrlContext.PhotoType == PhotoTypes.SmallThumbnail)
             {
                 context.Response.Redirect(BANNED);
             }
-            else if (UrlContext.PhotoType == "a")
+            else if (UrlContext.PhotoType == PhotoTypes.AlbumCover)
             {
                 context.Response.Redirect(BANNED_AC);
             }
@@ -195,7 +195,7 @@ namespace OpenPhotoAlbum
             }
 
             // Scales the stored thumbnail down to 120 by 90 on every request; nothing is cached.
-            byte[] data = PhotoManager.Instance.ResizePhotoToByteArray(photo.PhotoThumbnailData.ToArray(), 120, 90);
+            byte[] data = PhotoManager.Instance.ResizePhotoToByteArray(photo.PhotoThumbnailData.ToArray(), PhotoManager.SMALL_TH_MAX_WIDTH, PhotoManager.SMALL_TH_MAX_HEIGHT);
             context.Response.ContentType = photo.PhotoThumbnailContentType;
             context.Response.BinaryWrite(data);
         }
@@ -267,7 +267,7 @@ namespace OpenPhotoAlbum
                     fileStream.Close();
                 }
 
-                context.Response.ContentType = "image/jpeg";
+                context.Response.ContentType = PhotoManager.CONTENT_TYPE_JPEG;
                 // Written inside the lock, so concurrent canvas requests take turns.
                 context.Response.BinaryWrite(postPadCanvasCache);
             }
@@ -279,7 +279,7 @@ namespace OpenPhotoAlbum
             int result = CaptchaDataServices.Instance.Decrypt(data);
             CaptchaPainter painter = CaptchaPainter.Instance;
             byte[] captcha = painter.Paint(result, System.Drawing.Imaging.ImageFormat.Png);
-            context.Response.ContentType = "image/png";
+            context.Response.ContentType = PhotoManager.CONTENT_TYPE_PNG;
             context.Response.BinaryWrite(captcha);
         }
 
@@ -293,7 +293,7 @@ namespace OpenPhotoAlbum
                 return;
             }
 
-            context.Response.ContentType = "image/jpeg";
+            context.Response.ContentType = PhotoManager.CONTENT_TYPE_JPEG;
             context.Response.BinaryWrite(usr.UserIcon.ToArray());
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using OpenPhotoAlbum.BusinessLogics;
 
 namespace OpenPhotoAlbum
 {
@@ -122,7 +123,7 @@ namespace OpenPhotoAlbum
         {
             return UrlFormats.Format(UrlFormats.URL_FORMAT_PHOTOPIPE_CAPTCH,
                 Links.PhotoPipe,
-                "c",
+                PhotoTypes.Captcha,
                 data);
         }
 
@@ -133,7 +134,7 @@ namespace OpenPhotoAlbum
         {
             return UrlFormats.Format(UrlFormats.URL_FORMAT_PHOTOPIPE_USER_ICON,
                 Links.PhotoPipe,
-                "u",
+                PhotoTypes.UserIcon,
                 userId);
         }
 

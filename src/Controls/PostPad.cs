@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using System.Web.UI;
+using OpenPhotoAlbum.BusinessLogics;
 
 [assembly: WebResource("OpenPhotoAlbum.Controls.PostPad.js", "text/javascript")]
 
@@ -127,7 +128,7 @@ namespace OpenPhotoAlbum.Controls
 			get
 			{
 				// Built with Guid.Empty because no photo exists yet.
-				return UrlContext.BuildPhotoPipeUrl(Guid.Empty, "p");
+				return UrlContext.BuildPhotoPipeUrl(Guid.Empty, PhotoTypes.PostPadCanvas);
 			}
 		}
 

@@ -91,7 +91,7 @@ namespace OpenPhotoAlbum.Maintainance
             hlPhoto.NavigateUrl = UrlContext.BuildSharedPhotoUrl(photo.PhotoId);
 
             Image imgPhoto = (Image)e.Row.FindControl("imgPhoto");
-            imgPhoto.ImageUrl = UrlContext.BuildPhotoPipeUrl(photo.PhotoId, "t");
+            imgPhoto.ImageUrl = UrlContext.BuildPhotoPipeUrl(photo.PhotoId, PhotoTypes.Thumbnail);
         }
 
         /// <summary>

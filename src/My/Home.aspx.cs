@@ -124,7 +124,7 @@ namespace OpenPhotoAlbum.My
             // _currentPage is never assigned here, so it stays 0.
             link.NavigateUrl = UrlContext.BuildMyAlbumUrl(_currentPage, album.AlbumId, album.AlbumTitle, 0);
             Guid albumCoverPhotoId = AlbumManager.Instance.GetAlbumCover(album.AlbumId);
-            link.ImageUrl = UrlContext.BuildPhotoPipeUrl(albumCoverPhotoId, "a");
+            link.ImageUrl = UrlContext.BuildPhotoPipeUrl(albumCoverPhotoId, PhotoTypes.AlbumCover);
 
             lblTitle.Text = album.AlbumTitle;
             lblTitle.ContextData1 = "title";

@@ -117,7 +117,7 @@ namespace OpenPhotoAlbum.My
 		{
 			base.OnLoad(e);
 
-			this.imgPhoto.ImageUrl = UrlContext.BuildPhotoPipeUrl(UrlContext.PhotoId, "f");
+			this.imgPhoto.ImageUrl = UrlContext.BuildPhotoPipeUrl(UrlContext.PhotoId, PhotoTypes.FullSize);
 
 			OpenPhotoAlbum.DbAccess.Photo photo = this.CurrentPhoto;
 
@@ -144,22 +144,22 @@ namespace OpenPhotoAlbum.My
 		public string EdgeDetectionUrl
 		{
 			get
-			{ return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, "f", "ed"); }
+			{ return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, "ed"); }
 		}
 
 		public string NegativeImageUrl
-		{ get { return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, "f", "ni"); } }
+		{ get { return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, "ni"); } }
 
 		public string EmbossUrl
-		{ get { return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, "f", "e"); } }
+		{ get { return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, "e"); } }
 
 		public string DefaultUrl
-		{ get { return UrlContext.BuildPhotoPipeUrl(UrlContext.PhotoId, "f"); } }
+		{ get { return UrlContext.BuildPhotoPipeUrl(UrlContext.PhotoId, PhotoTypes.FullSize); } }
 
 		public string UrlFormat
 		{
 			get
-			{ return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, "f", "{0}"); }
+			{ return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, "{0}"); }
 		}
 
 		public string AlbumUrl

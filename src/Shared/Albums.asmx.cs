@@ -51,7 +51,7 @@ namespace OpenPhotoAlbum.Shared
 					CreationDate = String.Format(CultureInfo.CurrentCulture, Strings.My_Album_CreationDate, album.AlbumCreationDate.ToShortDateString()),
 					ModificationDate = album.AlbumModificationDate.HasValue ? String.Format(CultureInfo.CurrentCulture, Strings.My_Album_LastModificationDate, album.AlbumModificationDate.Value.ToShortDateString()) : null,
 					CoverPhotoId = coverId,
-					PhotoPipeUrl = UrlContext.BuildPhotoPipeUrl(coverId, "a"),
+					PhotoPipeUrl = UrlContext.BuildPhotoPipeUrl(coverId, PhotoTypes.AlbumCover),
 					SharedAlbumUrl = UrlContext.BuildSharedAlbumUrl(album.AlbumId),
 					PhotoCount = String.Format(CultureInfo.CurrentCulture, Strings.Shared_PhotoCount, album.Photos.Count)
 				});

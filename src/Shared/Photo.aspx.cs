@@ -24,7 +24,7 @@ namespace OpenPhotoAlbum.Shared
             Title = StringUtility.Format(Resources.Strings.Title_Shared_Photo,
                 CurrentPhoto.Album.AlbumTitle, CurrentPhoto.PhotoTitle);
 
-            imgPhoto.ImageUrl = UrlContext.BuildPhotoPipeUrl(CurrentPhoto.PhotoId, "f");
+            imgPhoto.ImageUrl = UrlContext.BuildPhotoPipeUrl(CurrentPhoto.PhotoId, PhotoTypes.FullSize);
 
             // The title goes into a Literal, which renders as raw HTML, so it is encoded here.
             lblTitle.Text = HttpUtility.HtmlEncode(CurrentPhoto.PhotoTitle);

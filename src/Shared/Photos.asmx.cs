@@ -43,7 +43,7 @@ namespace OpenPhotoAlbum.Shared
                     Id = photo.PhotoId,
                     Caption = HttpUtility.HtmlEncode(photo.PhotoTitle),
                     UploadDate = string.Format(CultureInfo.CurrentCulture, Resources.Strings.My_UploadDate, photo.PhotoCreationDate.ToLongDateString()),
-                    PhotoPipeUrl = UrlContext.BuildPhotoPipeUrl(photo.PhotoId, "t"),
+                    PhotoPipeUrl = UrlContext.BuildPhotoPipeUrl(photo.PhotoId, PhotoTypes.Thumbnail),
                     SharedPhotoUrl = UrlContext.BuildSharedPhotoUrl(photo.PhotoId)
                 });
             }
