@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using OpenPhotoAlbum.BusinessLogics;
 using OpenPhotoAlbum.Controls;
+using OpenPhotoAlbum.Controls.PhotoProcessors;
 using OpenPhotoAlbum.DbAccess;
 
 namespace OpenPhotoAlbum.My
@@ -144,14 +145,14 @@ namespace OpenPhotoAlbum.My
 		public string EdgeDetectionUrl
 		{
 			get
-			{ return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, "ed"); }
+			{ return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, VisualEffects.EdgeDetection); }
 		}
 
 		public string NegativeImageUrl
-		{ get { return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, "ni"); } }
+		{ get { return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, VisualEffects.NegativeImage); } }
 
 		public string EmbossUrl
-		{ get { return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, "e"); } }
+		{ get { return UrlContext.BuildPhotoPipeVisualEffectUrl(UrlContext.PhotoId, PhotoTypes.FullSize, VisualEffects.Emboss); } }
 
 		public string DefaultUrl
 		{ get { return UrlContext.BuildPhotoPipeUrl(UrlContext.PhotoId, PhotoTypes.FullSize); } }

@@ -9,37 +9,37 @@ namespace OpenPhotoAlbum.Controls.PhotoProcessors
             IPhotoProcessor processor = null;
             switch (name)
             {
-                case "ni":
+                case VisualEffects.NegativeImage:
                     processor = new NegativeImage();
                     break;
-                case "c":
+                case VisualEffects.Convax:
                     processor = new Convax();
                     break;
-                case "g":
+                case VisualEffects.Glass:
                     processor = new Glass();
                     break;
-                case "m":
+                case VisualEffects.Mosaic:
                     processor = new Mosaic();
                     break;
-                case "o":
+                case VisualEffects.OilPainting:
                     processor = new OilPainting();
                     break;
-                case "ed":
+                case VisualEffects.EdgeDetection:
                     processor = new EdgeDetection();
                     break;
-                case "e":
+                case VisualEffects.Emboss:
                     processor = new Emboss();
                     break;
-                case "s":
+                case VisualEffects.Sketch:
                     processor = new Sketch();
                     break;
-                case "sh":
+                case VisualEffects.SketchHeavy:
                     processor = new SketchHeavy();
                     break;
-                case "op":
+                case VisualEffects.OldPhoto:
                     processor = new OldPhoto();
                     break;
-                case "r":
+                case VisualEffects.RoundedCorners:
                     processor = new RoundedCorners();
                     break;
                 default:
