@@ -88,8 +88,8 @@ namespace OpenPhotoAlbum
             // boxes.
             string password = tbPassword.Text.Trim();
 
-            // Marks every message set below with type "f".
-            msgError.MessageType = "f";
+            // Marks every message set below as a failure.
+            msgError.MessageType = MessageTypes.FailMessage;
 
             // Check for incomplete user input
             if (String.IsNullOrEmpty(userName) || String.IsNullOrEmpty(password))

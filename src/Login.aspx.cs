@@ -64,7 +64,7 @@ namespace OpenPhotoAlbum
             ltrPassword.Text = StringUtility.AddColon(Resources.Strings.Password);
             btnLogin.Text = Resources.Strings.Login_Login;
             cbRememberMe.Text = Resources.Strings.Login_RememberMe;
-            msgError.MessageType = "f";
+            msgError.MessageType = MessageTypes.FailMessage;
 
             ltrUserName2.Text = StringUtility.AddColon(Resources.Strings.UserName);
             ltrEmail.Text = StringUtility.AddColon(Resources.Strings.Email);
@@ -98,7 +98,7 @@ namespace OpenPhotoAlbum
             // The recovery tab stays visible whatever the outcome; the message is a failure until
             // the request succeeds.
             tabPanels.SetVisibleIndex(1);
-            message.MessageType = "f";
+            message.MessageType = MessageTypes.FailMessage;
             string userName = tbUserName2.Text.Trim();
             string email = tbEmail.Text.Trim();
 
@@ -123,7 +123,7 @@ namespace OpenPhotoAlbum
                 return;
             }
 
-            message.MessageType = "s";
+            message.MessageType = MessageTypes.SuccessMessage;
             message.Text = Resources.Strings.Login_EmailSent;
             // The stored name and e-mail are logged, not the typed ones.
             userName = user.UserName;

@@ -109,23 +109,23 @@ namespace OpenPhotoAlbum.My
                 || string.IsNullOrEmpty(tbNewPassword2.Text))
             {
                 message.Text = Resources.Strings.Settings_IncompleteInput;
-                message.MessageType = "f";
+                message.MessageType = MessageTypes.FailMessage;
             }
             else if (!tbNewPassword1.Text.Equals(tbNewPassword2.Text, StringComparison.CurrentCulture))
             {
                 message.Text = Resources.Strings.Settings_InconsistentNewPasswords;
-                message.MessageType = "f";
+                message.MessageType = MessageTypes.FailMessage;
             }
             else if (!UserManager.Instance.ValidateUser(User.Identity.Name, tbOldPassword.Text))
             {
                 message.Text = Resources.Strings.Settings_WrongOldPassword;
-                message.MessageType = "f";
+                message.MessageType = MessageTypes.FailMessage;
             }
             else
             {
                 UserManager.Instance.ChangePassword(UserId, tbNewPassword1.Text);
                 message.Text = Resources.Strings.Settings_SaveNewPasswordSuccess;
-                message.MessageType = "s";
+                message.MessageType = MessageTypes.SuccessMessage;
             }
 
             // Index 0 is the password tab, shown whatever the outcome.
@@ -138,13 +138,13 @@ namespace OpenPhotoAlbum.My
             if (string.IsNullOrEmpty(tbEmail.Text))
             {
                 messageProfile.Text = Resources.Strings.Settings_IncompleteInput;
-                messageProfile.MessageType = "f";
+                messageProfile.MessageType = MessageTypes.FailMessage;
             }
             else
             {
                 UserManager.Instance.ChangeEmail(UserId, tbEmail.Text);
                 messageProfile.Text = Resources.Strings.Settings_SaveProfileSuccess;
-                messageProfile.MessageType = "s";
+                messageProfile.MessageType = MessageTypes.SuccessMessage;
             }
 
             // Index 1 is the profile tab.
