@@ -26,7 +26,7 @@ namespace OpenPhotoAlbum
 		private void DetectAndRestoreLanguageCookie()
 		{
 			HttpRequest request = HttpContext.Current.Request;
-			HttpCookie cookie = request.Cookies["lang"];
+			HttpCookie cookie = request.Cookies[Root.COOKIE_LANG];
 			if (cookie != null)
 			{
 				CultureInfo culture;

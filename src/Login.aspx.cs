@@ -55,7 +55,7 @@ namespace OpenPhotoAlbum
 
             // The starting tab is taken from the URL only when the "vi" query value is present;
             // otherwise the login tab stays visible.
-            if (!string.IsNullOrEmpty(Request.QueryString["vi"]))
+            if (!string.IsNullOrEmpty(Request.QueryString[UrlFormats.PARAMETER_NAME_VISIBLE_INDEX]))
             {
                 tabPanels.SetVisibleIndex(UrlContext.VisibleIndex);
             }

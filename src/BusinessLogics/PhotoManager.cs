@@ -491,9 +491,7 @@ namespace OpenPhotoAlbum.BusinessLogics
 
         public byte[] PaintAlbumCover(byte[] data)
         {
-            // The height limit 120 is written out here and has the same value as AC_MAX_WIDTH's
-            // companion, AC_MAX_HEIGHT.
-            Image origImg = ResizePhoto(data, AC_MAX_WIDTH, 120);
+            Image origImg = ResizePhoto(data, AC_MAX_WIDTH, AC_MAX_HEIGHT);
             int width = origImg.Width;
             int height = origImg.Height;
 
