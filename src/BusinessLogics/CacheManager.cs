@@ -57,8 +57,7 @@ namespace OpenPhotoAlbum.BusinessLogics
         {
             lock (cache)
             {
-                var obj = (T)cache[key].Value;
-                return obj;
+                return (T)cache[key].Value;
             }
         }
 

@@ -23,11 +23,10 @@ namespace OpenPhotoAlbum.Controls
         /// </summary>
         public static Guid Combine(byte[] arr, Guid id)
         {
-            byte[] arr1 = arr;
             byte[] arr2 = id.ToByteArray();
             byte[] arrCombined = new byte[16];
-            for (int i = 0; i < arr1.Length; i++) arrCombined[i] = arr1[i];
-            for (int i = arr1.Length; i < 16; i++) arrCombined[i] = arr2[i];
+            for (int i = 0; i < arr.Length; i++) arrCombined[i] = arr[i];
+            for (int i = arr.Length; i < 16; i++) arrCombined[i] = arr2[i];
             return new Guid(arrCombined);
         }
 

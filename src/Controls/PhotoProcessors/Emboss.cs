@@ -57,7 +57,7 @@ namespace OpenPhotoAlbum.Controls.PhotoProcessors
                     value = 0;
                     foreach (var bright in values)
                     {
-                        value += (float) bright - brightv;
+                        value += bright - brightv;
                     }
                     value /= values.Count;
 

@@ -96,7 +96,7 @@ namespace OpenPhotoAlbum.Controls.PhotoProcessors
             #endregion
             EncoderParameters ep = new EncoderParameters();
             // Quality ranges from 0 to 100.
-            ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)90);
+            ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 90L);
             MemoryStream ms = new MemoryStream();
             newBmp.Save(ms, ici, ep);
             newBmp.Dispose();
