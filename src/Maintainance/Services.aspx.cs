@@ -8,7 +8,7 @@ using OpenPhotoAlbum.BusinessLogics;
 namespace OpenPhotoAlbum.Maintainance
 {
     /// <summary>
-    /// Administrator page listing IP addresses allowed to use restricted services.
+    /// Administrator page listing the blocked IP addresses, where another can be added.
     /// </summary>
     public class Services : AlbumPage
     {

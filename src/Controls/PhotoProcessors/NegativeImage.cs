@@ -6,7 +6,7 @@ namespace OpenPhotoAlbum.Controls.PhotoProcessors
 {
 	public class NegativeImage : IPhotoProcessor
 	{
-		#region IImageProcessor Members
+		#region IPhotoProcessor Members
 
 		/// <summary>
 		/// Runs two colour-matrix passes. The first scales each channel by 0.99 and adds 0.04, so 0

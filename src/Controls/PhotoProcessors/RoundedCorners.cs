@@ -14,7 +14,7 @@ namespace OpenPhotoAlbum.Controls.PhotoProcessors
 
 		#endregion
 
-		#region IImageProcessor Members
+		#region IPhotoProcessor Members
 
 		/// <summary>
 		/// Paints white over each corner outside a quarter circle of radius 35. Each corner is a
